@@ -24,10 +24,3 @@ public class Cooldown : ICooldownable {
         timeTogether += Time.deltaTime;
     }
 }
-
-public interface ICooldownable {
-    public float cooldown { get; }
-    public float remainingCooldown { get; }
-    public bool isCooldownDone { get; }
-    public void startCooldown();
-}

@@ -24,7 +24,7 @@ public class MissileNavigation : MonoBehaviour
     public void Init(MissileSpawner spawner)
     {
         var orbit = GameObject.Find("Orbit");
-        direction = (Random.Range(0f, 1f) <= 0.5 ? Direction2D.Clockwise : Direction2D.CounterClockwise);
+        direction = (Random.Range(0f, 1f) <= 0.5 ? Direction2D.RIGHT : Direction2D.LEFT);
         // Takes the orbit object's world y scale as its diameter.
         orbitRadius = (orbit.transform.lossyScale[1] / 2);
         // The spawn point's distance from the origin is used as the planet radius, so the missile
