@@ -34,12 +34,12 @@ public class FieldOfView : MonoBehaviour
     // A method to draw the field of view
     void DrawFOV()
     {
-        // Example: angle 90 and meshResolution 0.5 give 45 rays 2 degrees apart, starting at the
-        // cone's left edge.
+        // Example: angle 90 and meshResolution 0.5 give 45 steps of 2 degrees, so 46 rays from one
+        // edge of the cone to the other.
         int stepCount = Mathf.RoundToInt(angle * meshResolution);
         float stepAngle = angle / stepCount;
         List<Vector3> viewPoints = new List<Vector3>();
-        for (int i = 0; i < stepCount; i++)
+        for (int i = 0; i <= stepCount; i++)
         {
             float castAngle = transform.eulerAngles.z - angle / 2 + stepAngle * i;
             CastInfo newCast = Cast(castAngle);

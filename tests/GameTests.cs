@@ -345,6 +345,9 @@ public class GameTests
         Assert.Equal(359.6f, watcher.eulerAngles.z, 3);
         Vector3[] cone = watcher.GetComponent<MeshFilter>().mesh.vertices;
         Assert.Equal(12, cone[1].magnitude, 3);
+        Assert.Equal(45, Vector3.Angle(Vector3.up, cone[1]), 3);
+        Assert.Equal(45, Vector3.Angle(Vector3.up, cone[^1]), 3);
+        Assert.True(cone[1].x * cone[^1].x < 0);
 
         watcher.rotation = Quaternion.Euler(0, 0, 180);
         Engine.Frame();
