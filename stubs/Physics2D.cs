@@ -169,7 +169,7 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
 
-        public static int NameToLayer(string layerName) => layerName == null ? -1 : Array.IndexOf(layers, layerName);
+        public static int NameToLayer(string layerName) => Array.IndexOf(layers, layerName);
 
         // Not Unity's: a layer named in the project settings.
         public static void SetLayerName(int layer, string layerName) { layers[layer] = layerName; }

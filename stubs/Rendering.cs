@@ -82,7 +82,7 @@ namespace UnityEngine
             get { return triangleList; }
             set
             {
-                if (value.Length % 3 != 0 || value.Any(i => i < 0 || i >= vertexList.Length)) throw new ArgumentException("Mesh.triangles: an index is out of the vertices' bounds");
+                if (value.Any(i => i < 0 || i >= vertexList.Length)) throw new ArgumentException("Mesh.triangles: an index is out of the vertices' bounds");
                 triangleList = value;
             }
         }
