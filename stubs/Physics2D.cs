@@ -139,7 +139,7 @@ namespace UnityEngine
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             Vector2 dir = direction.normalized;
-            var nearest = new RaycastHit2D { distance = float.MaxValue };
+            var nearest = new RaycastHit2D();
             foreach (CircleCollider2D circle in Colliders(layerMask))
             {
                 Vector2 toCentre = circle.centre - origin;
@@ -149,10 +149,10 @@ namespace UnityEngine
                 if (halfChord < 0) continue;
                 float exit = along + (float)Math.Sqrt(halfChord);
                 float entry = Math.Max(0, along - (float)Math.Sqrt(halfChord));
-                if (exit < 0 || entry > distance || entry >= nearest.distance) continue;
+                if (exit < 0 || entry > distance || (nearest && entry >= nearest.distance)) continue;
                 nearest = new RaycastHit2D { collider = circle, distance = entry, point = origin + dir * entry };
             }
-            return nearest.collider != null ? nearest : new RaycastHit2D();
+            return nearest;
         }
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask) =>

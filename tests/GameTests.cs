@@ -317,9 +317,7 @@ public class GameTests
         Assert.True(System.Math.Abs(missile.position.y) > 0.01f);
         Assert.True(missile.GetComponent<TrailRenderer>().enabled);
 
-        Shoot();
-        Shots[0].transform.position = missile.position;
-        Engine.Frame();
+        HitAMissile();
         Assert.Null(GameObject.Find("Missile(Clone)"));
         Assert.True(Playing("HostileProjectileDestroyedSound"));
         Engine.Run(50);
