@@ -29,7 +29,7 @@ public class AmmoListController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        InitAmmoList();
+        if (ammoList == null) InitAmmoList();
     }
 
     void InitAmmoList() {

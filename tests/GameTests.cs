@@ -74,6 +74,15 @@ public class GameTests
         Assert.True(color.isCooldownDone);
         Shoot();
         Assert.Equal(2, Shots.Length);
+
+        // Selected before Start, and the palette held open so nothing selects again.
+        Load("SampleScene");
+        AmmoList.Select(0);
+        Input.SetMouseButton(1, true);
+        Shoot();
+        Assert.False(AmmoList.selected.isCooldownDone);
+        Engine.Run(60);
+        Assert.True(AmmoList.selected.isCooldownDone);
     }
 
     [Fact]
