@@ -37,13 +37,13 @@ public class AmmoCollision : MonoBehaviour
             timeStart = 0f;
             spriteRenderer.enabled = false;
             rigidBody.simulated = false;
-            soundPlayer.PlayPlayerHitSound();
+            soundPlayer?.PlayPlayerHitSound();
         }
         if (collider.gameObject.tag.Equals("Missile")) {
             timeStart = 0f;
             spriteRenderer.enabled = false;
             rigidBody.simulated = false;
-            soundPlayer.PlayAmmoHitSound(gameObject.name);
+            soundPlayer?.PlayAmmoHitSound(gameObject.name);
         }
     }
     void OnCollisionStay2D(Collision2D collision) {

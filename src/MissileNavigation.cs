@@ -41,7 +41,7 @@ public class MissileNavigation : MonoBehaviour
             gameObject.SetActive(false);
             spawner.RemoveFromStack();
             Destroy(gameObject);
-            soundPlayer.PlayHostileProjectileDestroyedSound();
+            soundPlayer?.PlayHostileProjectileDestroyedSound();
         }
     }
 
