@@ -96,8 +96,11 @@ public static class Scenes
         player.gameObject.AddComponent<CircleCollider2D>().isTrigger = true;
         Add<LineRenderer>("ForceLine", default, player.transform);
         Add<LineRenderer>("SightsLine", default, player.transform);
-        Add<SpriteRenderer>("Target", default, player.transform);
-        Add<SpriteRenderer>("Selector", default, Add<SpriteRenderer>("Palette", default, player.transform).transform);
+        // The target and the palette stay hidden until the player aims or opens it.
+        Add<SpriteRenderer>("Target", default, player.transform).gameObject.SetActive(false);
+        var palette = Add<SpriteRenderer>("Palette", default, player.transform).gameObject;
+        Add<SpriteRenderer>("Selector", default, palette.transform);
+        palette.SetActive(false);
         var ammoList = Add<AmmoListController>("AmmoList", default, player.transform);
         ammoList.ammos = new[] { Ammo("Color"), Ammo("Lightning"), Ammo("Meteor") };
         ammoList.ammos[0].AddComponent<ColorChanger>();
