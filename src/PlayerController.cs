@@ -96,8 +96,8 @@ public class PlayerController : MonoBehaviour
 
 
         if(Input.GetMouseButton(0)) { // while the left mouse button is being pressed
-            Vector3 mousePosMouse = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            Vector2 current = new Vector2(mousePosMouse[0], mousePosMouse[1]);
+            Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector2 current = new Vector2(mousePos[0], mousePos[1]);
             if (!inited) // when starting to aim
             {
                 firstVect = current;
@@ -204,8 +204,8 @@ public class PlayerController : MonoBehaviour
     {
         if (Input.GetMouseButton(1))
         {
-            Vector3 mousePosMouse = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            Vector2 current = new Vector2(mousePosMouse[0], mousePosMouse[1]);
+            Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector2 current = new Vector2(mousePos[0], mousePos[1]);
             // The palette opens centred on the point where the right button was pressed.
             if (!paletteSprite.activeSelf)
             {
