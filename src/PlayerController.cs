@@ -68,7 +68,7 @@ public class PlayerController : MonoBehaviour
             speedDir = -movementSpeed;
         }
         if (speedDir == 0) return;
-        speedDir = ((float)Math.Sign(speedDir) * acceleration * Time.deltaTime * mod);
+        speedDir = (Math.Sign(speedDir) * acceleration * Time.deltaTime * mod);
         movementSpeed = Math.Max(-1, Math.Min(movementSpeed + speedDir, 1));
         // After more than 20 idle frames, a small leftover speed snaps to zero so the player stops
         // instead of creeping.
@@ -165,7 +165,7 @@ public class PlayerController : MonoBehaviour
                 // acos gives 0..180 degrees from +y and the sign of x picks the side, giving a
                 // clockwise angle in 0..360; e.g. aim (1, 0) gives 90, applied as z rotation -90.
                 // aimVect is non-zero here because forcePerc is positive.
-                float currentAngle = (360 + ((float)Math.Sign(aimVect[0]) * Mathf.Rad2Deg * Mathf.Acos(Vector2.Dot(new Vector2(0, 1), aimVect) / aimVect.magnitude))) % 360;
+                float currentAngle = (360 + (Math.Sign(aimVect[0]) * Mathf.Rad2Deg * Mathf.Acos(Vector2.Dot(new Vector2(0, 1), aimVect) / aimVect.magnitude))) % 360;
                 aProjectile.transform.SetPositionAndRotation(transform.position, Quaternion.Euler(0, 0, -currentAngle));
 
                 SpriteRenderer spriteRenderer = aProjectile.GetComponent<SpriteRenderer>();
@@ -181,7 +181,7 @@ public class PlayerController : MonoBehaviour
                 aProjectileRB.velocity = new Vector2(0, 0);
                 aProjectileRB.rotation = 0;
                 aProjectileRB.AddForce(forcePerc * maxForce * aimVect);
-                float targetTorque = ((forcePerc * maxForce * aimVect.magnitude / 6.8f) - aProjectileRB.velocity.magnitude) * -((float)Math.Sign(aimVect[0])) * Mathf.Deg2Rad * aProjectileRB.inertia;
+                float targetTorque = ((forcePerc * maxForce * aimVect.magnitude / 6.8f) - aProjectileRB.velocity.magnitude) * -Math.Sign(aimVect[0]) * Mathf.Deg2Rad * aProjectileRB.inertia;
                 aProjectileRB.AddTorque(targetTorque, ForceMode2D.Impulse);
                 // On the Obstacle layer, the projectile blocks a watcher's rays if that watcher's
                 // obstacle mask includes the layer.
@@ -219,7 +219,7 @@ public class PlayerController : MonoBehaviour
             current -= new Vector2(firstVect[0], firstVect[1]);
             // On the first frame the offset is zero, so the angle is NaN and the comparison below
             // is false, and the selection holds.
-            float currentAngle = (360 + ((float)Math.Sign(current[0]) * Mathf.Rad2Deg * Mathf.Acos(Vector2.Dot(new Vector2(0, 1), current) / current.magnitude))) % 360;
+            float currentAngle = (360 + (Math.Sign(current[0]) * Mathf.Rad2Deg * Mathf.Acos(Vector2.Dot(new Vector2(0, 1), current) / current.magnitude))) % 360;
 
             // The selection changes only once the cursor is more than 60 degrees from the current
             // sector's centre, that is, outside its 120-degree sector.
@@ -239,8 +239,7 @@ public class PlayerController : MonoBehaviour
     void UpdateCooldownMeter() {
         // The full width is 1.777 and shrinks with the remaining fraction; e.g. cooldown 2 with
         // 0.5 left gives about 1.33.
-        var scale = new Vector3((1777f/1000) * (1 - (1.0f * ammoList.selected.remainingCooldown / ammoList.selected.cooldown)), .02f, 1f);
-        cooldownMeter.transform.localScale = scale;
+        cooldownMeter.transform.localScale = new Vector3(1.777f * (1 - (ammoList.selected.remainingCooldown / ammoList.selected.cooldown)), .02f, 1f);
     }
     // Update is called once per frame
     void Update()
