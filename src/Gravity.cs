@@ -27,7 +27,7 @@ public class Gravity : MonoBehaviour
     {
         // The force grows linearly with distance from the planet: at twice the distance the pull
         // is twice as strong.
-        Vector2 direction = (planet.transform.position - transform.position) * gravityFactor;
-        rb.AddForce(direction, forceMode);
+        Vector2 force = (planet.transform.position - transform.position) * gravityFactor;
+        rb.AddForce(force, forceMode);
     }
 }
